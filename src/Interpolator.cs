@@ -35,8 +35,7 @@ namespace Platformer
         {
             elapsed = Math.Min(elapsed + seconds, length);
             Value = MathHelper.Lerp(start, end, elapsed / length);
-            if (step != null)
-                step(this);
+            step(this);
             if (elapsed < length)
                 return false;
             if (completed != null)
@@ -52,16 +51,14 @@ namespace Platformer
     {
         private List<Interpolator> interpolators = new List<Interpolator>();
 
-        public Interpolator NewInterpolator(float start, float end, float length, Action<Interpolator> step)
+        public void NewInterpolator(float start, float end, float length, Action<Interpolator> step)
         {
-            return NewInterpolator(start, end, length, step, null);
+            NewInterpolator(start, end, length, step, null);
         }
 
-        public Interpolator NewInterpolator(float start, float end, float length, Action<Interpolator> step, Action<Interpolator> completed)
+        public void NewInterpolator(float start, float end, float length, Action<Interpolator> step, Action<Interpolator> completed)
         {
-            Interpolator interpolator = new Interpolator(start, end, length, step, completed);
-            interpolators.Add(interpolator);
-            return interpolator;
+            interpolators.Add(new Interpolator(start, end, length, step, completed));
         }
 
         public void Update(GameTime gameTime)

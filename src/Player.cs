@@ -35,11 +35,6 @@ namespace Platformer
             get { return position; }
         }
 
-        public FaceDirection Direction
-        {
-            get { return direction; }
-        }
-
         public Rectangle BoundingRectangle
         {
             get { return Level.Bounds(position, Size); }

@@ -39,11 +39,9 @@ namespace Platformer
     {
         private List<Timer> timers = new List<Timer>();
 
-        public Timer Create(float period, bool repeats, Action<Timer> tick)
+        public void Create(float period, bool repeats, Action<Timer> tick)
         {
-            Timer timer = new Timer(period, repeats, tick);
-            timers.Add(timer);
-            return timer;
+            timers.Add(new Timer(period, repeats, tick));
         }
 
         public void Update(GameTime gameTime)
