@@ -284,6 +284,7 @@ namespace Platformer
                 {
                     //On va tout droit devant
                     case EnemyState.LookingForPlayer:
+                    case EnemyState.LookingForPanty:
                         waitTime = MaxWaitTime;
                         break;
                 }

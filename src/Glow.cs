@@ -15,6 +15,8 @@ namespace Platformer
         Vector2 positionOffsetFacingLeft;
         Vector2 positionOffsetFacingRight;
         Vector2 origin;
+        // The origin as drawn: mirrored with the texture when it is flipped.
+        Vector2 pivot;
         float rotation;
         SpriteEffects spriteEffect;
 
@@ -63,11 +65,13 @@ namespace Platformer
                 // The texture is flipped when facing left.
                 spriteEffect = SpriteEffects.FlipHorizontally;
                 position = _position + positionOffsetFacingLeft;
+                pivot = new Vector2(texture.Width - origin.X, origin.Y);
             }
             else if (_direction > 0)
             {
                 spriteEffect = SpriteEffects.None;
                 position = _position + positionOffsetFacingRight;
+                pivot = origin;
             }
 
             // Only owned glows rotate. While targeting, a null panty keeps the last angle; any
@@ -78,8 +82,9 @@ namespace Platformer
                 {
                     if (Owner.TargetedPanty != null)
                     {
-                        Vector2 posVector = Owner.TargetedPanty.Position - position;
-                        float angle = Helper.V2ToAngle(posVector);
+                        // Measured from the pivot; the flipped texture already points left.
+                        Vector2 posVector = Owner.TargetedPanty.Position - (position + pivot);
+                        float angle = Helper.V2ToAngle(spriteEffect == SpriteEffects.FlipHorizontally ? -posVector : posVector);
 
                         rotation = angle;
                     }
@@ -118,8 +123,9 @@ namespace Platformer
         /// </summary>
         public void Draw(SpriteBatch sb)
         {
-            // The 0.5 layer depth takes effect only when the batch sorts by depth.
-            sb.Draw(texture, position, null, Color.White, 0.0f, Vector2.Zero , 1.0f, spriteEffect, 0.5f);
+            // The 0.5 layer depth takes effect only when the batch sorts by depth. Position is the
+            // top-left corner, and the glow turns about its pivot.
+            sb.Draw(texture, position + pivot, null, Color.White, rotation, pivot, 1.0f, spriteEffect, 0.5f);
         }
     }
 }

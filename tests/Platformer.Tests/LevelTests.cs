@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -77,11 +78,44 @@ namespace Platformer.Tests
             Assert.True(Until(1, () => ahead.waitTime > 0, level));
             float reached = ahead.Position.X;
             Assert.InRange(reached - panty.Position.X, 0, 35);
+            // The Granny's cone turns about its tip toward the panty, away from its far top corner.
+            RenderTarget2D corner = new RenderTarget2D(game.GraphicsDevice, 1, 1);
+            SpriteBatch spriteBatch = new SpriteBatch(game.GraphicsDevice);
+            game.GraphicsDevice.SetRenderTarget(corner);
+            game.GraphicsDevice.Clear(Color.Transparent);
+            spriteBatch.Begin(transformMatrix: Matrix.CreateTranslation(150 - reached, 60 - ahead.Position.Y, 0));
+            ahead.Glow.Draw(spriteBatch);
+            spriteBatch.End();
+            game.GraphicsDevice.SetRenderTarget(null);
+            Color[] pixel = new Color[1];
+            corner.GetData(pixel);
+            Assert.Equal(Color.Transparent, pixel[0]);
             Until(2.9, () => false, level);
             Assert.Equal(reached, ahead.Position.X);
             Until(0.5, () => false, level);
             Assert.True(ahead.Position.X > reached);
             Assert.Equal(EnemyState.LookingForPlayer, ahead.State);
+        }
+
+        [Fact]
+        public void EnemyStoppedShortOfAPantyByAWallWaitsAndTurnsBack()
+        {
+            Level level = LevelFrom(
+                ".1............",
+                "###...........",
+                "###...........",
+                "###.....#..G..",
+                "##############");
+            Enemy granny = level.Enemies[0];
+            level.Update(Steps.Frame, new KeyboardState(Keys.X));
+            Assert.True(Until(2, () => granny.State == EnemyState.LookingForPanty, level));
+
+            Assert.True(Until(1, () => granny.waitTime > 0, level));
+            float stopped = granny.Position.X;
+            Assert.True(Vector2.Distance(level.Panties[0].Position, granny.Position) > 35);
+            Until(0.55, () => false, level);
+            Assert.Equal(EnemyState.LookingForPlayer, granny.State);
+            Assert.True(Until(0.5, () => granny.Position.X > stopped, level));
         }
 
         [Fact]
