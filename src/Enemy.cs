@@ -42,7 +42,7 @@ namespace Platformer
         private Double whatSpriteBlinkTimer;
 
         public Panty TargetedPanty;
-        private Texture2D debugRectText;
+        private Texture2D debugRectTexture;
 
         // Position in world space of the bottom center of this enemy.
         private Vector2 position;
@@ -204,7 +204,7 @@ namespace Platformer
                     break;
             }
 
-            debugRectText = Level.Content.Load<Texture2D>("pixel");
+            debugRectTexture = Level.Content.Load<Texture2D>("pixel");
 
 
 
@@ -298,12 +298,12 @@ namespace Platformer
                 position += velocity;
             }
 
-            Vector2 glowOffset = new Vector2(0, -63);
+            Vector2 whatSpriteOffset = new Vector2(0, -63);
             if (direction == FaceDirection.Left)
             {
-                glowOffset.X = -30;
+                whatSpriteOffset.X = -30;
             }
-            WhatSprite.Position = position + glowOffset;
+            WhatSprite.Position = position + whatSpriteOffset;
             // Values above 250 ms keep the mark solid white, after which it toggles every 250 ms.
             // From 2000 it stays solid for 1.75 s; an Oyaji's 666.7 gives about 0.42 s.
             whatSpriteBlinkTimer -= gameTime.ElapsedGameTime.TotalMilliseconds;
@@ -318,24 +318,24 @@ namespace Platformer
             Glow.Update(gameTime, position, direction);
         }
 
-        public void NotifyOfAPanty(Panty _p)
+        public void NotifyOfAPanty(Panty _panty)
         {
             // Only a resting panty is noticed, with no horizontal speed and on the ground, and
             // only when none is already targeted. The blink timer resets even if the panty turns
             // out to be behind.
-            if (TargetedPanty == null && _p.Velocity.X == 0 && _p.IsOnGround)
+            if (TargetedPanty == null && _panty.Velocity.X == 0 && _panty.IsOnGround)
             {
                 whatSpriteBlinkTimer = 2000;
                 if (Type == EnemyType.Oyaji)
                     whatSpriteBlinkTimer /= 3;
 
                 //Panty is behind the enemy.
-                if (_p.Position.X < position.X && direction == FaceDirection.Right)
+                if (_panty.Position.X < position.X && direction == FaceDirection.Right)
                     return;
-                if (_p.Position.X > position.X && direction == FaceDirection.Left)
+                if (_panty.Position.X > position.X && direction == FaceDirection.Left)
                     return;
 
-                TargetedPanty = _p;
+                TargetedPanty = _panty;
                 // WasDiscovered lives on the panty, so the alert plays once per panty across all
                 // enemies.
                 if (!TargetedPanty.WasDiscovered)

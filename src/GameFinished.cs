@@ -12,13 +12,13 @@ namespace Platformer
         public Boolean IsActive;
         Sprite logo;
         InterpolatorCollection interpolators;
-        PlatformerGame p;
+        PlatformerGame game;
         public SoundEffect soundA;
         public SoundEffect soundB;
 
-        public GameFinished(ContentManager _content, PlatformerGame _p)
+        public GameFinished(ContentManager _content, PlatformerGame _game)
         {
-            p = _p;
+            game = _game;
             interpolators = new InterpolatorCollection();
 
             IsActive = false;

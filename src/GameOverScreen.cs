@@ -14,14 +14,14 @@ namespace Platformer
         Sprite logo;
         InterpolatorCollection interpolators;
         TimerCollection timers;
-        PlatformerGame p;
+        PlatformerGame game;
 
         SoundEffect sound;
         bool soundTriggered = false;
 
-        public GameOverScreen(ContentManager _content, PlatformerGame _p)
+        public GameOverScreen(ContentManager _content, PlatformerGame _game)
         {
-            p = _p;
+            game = _game;
             interpolators = new InterpolatorCollection();
             timers = new TimerCollection();
             IsActive = false;
