@@ -242,7 +242,7 @@ namespace Platformer
                 {
                     // Within 35 px the enemy pauses for the panty's WaitingTime, converted from ms
                     // to seconds. 3000 ms gives 3 s, or 1 s for an Oyaji.
-                    waitTime = (float)TargetedPanty.WaitingTime / 1000f;
+                    waitTime = TargetedPanty.WaitingTime / 1000f;
                     if (Type == EnemyType.Oyaji)
                         waitTime /= 3;
                 }
@@ -277,8 +277,8 @@ namespace Platformer
                 }
             }
             //Bloc ou Sol -> stop
-            else if (Level.GetCollision((int)checkX + (int)direction, checkY - 1) == TileCollision.Impassable ||
-                (int)Level.GetCollision((int)checkX + (int)direction, checkY) == (int)TileCollision.Passable)
+            else if (Level.GetCollision(checkX + (int)direction, checkY - 1) == TileCollision.Impassable ||
+                Level.GetCollision(checkX + (int)direction, checkY) == TileCollision.Passable)
             {
                 switch (State)
                 {

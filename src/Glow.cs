@@ -84,9 +84,7 @@ namespace Platformer
                     {
                         // Measured from the pivot; the flipped texture already points left.
                         Vector2 posVector = Owner.TargetedPanty.Position - (position + pivot);
-                        float angle = Helper.V2ToAngle(spriteEffect == SpriteEffects.FlipHorizontally ? -posVector : posVector);
-
-                        rotation = angle;
+                        rotation = Helper.V2ToAngle(spriteEffect == SpriteEffects.FlipHorizontally ? -posVector : posVector);
                     }
                 }
                 else
