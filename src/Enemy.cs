@@ -222,9 +222,9 @@ namespace Platformer
             // checkX and checkY are grid cells taken from the leading edge and the feet. The cast
             // to int makes direction act as the sign of the step.
             float centerX = Position.X + localBounds.Width / 2 * (int)direction;
-            int checkX = (int)Math.Floor(centerX / 20f) - (int)direction;
+            int checkX = (int)Math.Floor(centerX / Tile.Width) - (int)direction;
 
-            int checkY = (int)Math.Floor(Position.Y / 16f);
+            int checkY = (int)Math.Floor(Position.Y / Tile.Height);
 
             //Pompeur "Maniaque"
             if (TargetedPanty != null)
